@@ -1,0 +1,73 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+public class GUIController : MonoBehaviour
+{
+	public GameObject pauseBtn;
+	public GameObject pauseGui;
+	public GameObject controlTypeAccelGui;
+	public GameObject controlTypeBtnsGui;
+	public GameObject playerLoseGui;
+	public Text playerLoseMsg;
+
+	[HideInInspector]
+	public ControlType typeControl;
+	private GameObject curControlGui;
+
+	private Text moneyTxt;
+
+	void Start()
+	{
+		if (typeControl == ControlType.Accelerometer) {
+			curControlGui = controlTypeAccelGui;
+		} else if (typeControl == ControlType.Buttons) {
+			curControlGui = controlTypeBtnsGui;
+		}
+		// typeControl is written by InputController.Awake, and Awake runs before any Start in the
+		// scene.
+		curControlGui.SetActive(true);
+	}
+
+	public void Pause(bool pause)
+	{
+		pauseBtn.SetActive(!pause);
+		pauseGui.SetActive(pause);
+		// The steering controls are hidden while paused, so they cannot be pressed under the pause
+		// menu.
+		curControlGui.SetActive(!pause);
+    }
+
+	public void ShowMoney(string message)
+	{
+		if (moneyTxt) {
+			moneyTxt.text = message;
+		}
+	}
+
+	public void ShowMoney(string message, Color clr)
+	{
+		if (moneyTxt) {
+			moneyTxt.text = message;
+			StartCoroutine("ChangeColor", clr);
+		}
+	}
+
+	public void ShowPlayerLose(string msg)
+	{
+		playerLoseMsg.text = msg;
+		playerLoseGui.SetActive(true);
+	}
+
+	/// <summary>
+	/// Restores the color captured at entry. WaitForSeconds counts scaled time, so the restore
+	/// stalls while the game is paused.
+	/// </summary>
+	IEnumerator ChangeColor(Color clr)
+	{
+		Color tmpColor = moneyTxt.color;
+		moneyTxt.color = clr;
+		yield return new WaitForSeconds(1f);
+		moneyTxt.color = tmpColor;
+	}
+}

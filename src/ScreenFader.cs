@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ScreenFader : MonoBehaviour {
+	public string nextLevelName;
+	Image image;
+	public float fadeSpeed = 1.5f;
+
+	public float showLogoDelay = 5f;
+
+	Color32 colorWhite = new Color32(0xff, 0xff, 0xff, 0);
+	Color32 colorBlack = new Color32(0xff, 0xff, 0xff, 0xff);
+
+	bool up = true;
+
+
+
+	void Awake(){
+		image = GetComponent<Image>();
+		image.color = colorWhite;
+
+		Invoke("ShowLogo", showLogoDelay);
+	}
+
+	void ShowLogo(){
+		up = false;
+	}
+
+	void Update () {
+		if(up){
+			image.color = Color32.Lerp(image.color, colorBlack, fadeSpeed * Time.time);
+		} else {
+			image.color = Color32.Lerp(image.color, colorWhite, fadeSpeed * Time.time);
+			if(image.color.a <= 0.01f && nextLevelName != null && !nextLevelName.Equals(string.Empty)){
+				Application.LoadLevel(nextLevelName);
+			}
+		}
+	}
+}
