@@ -468,6 +468,9 @@ public class AdsManager : MonoBehaviour
 
     void WaitAds(bool wait)
     {
+        // The Loading screen's LoadLevel holds the load while an ad is shown.
+        LoadLevel loadLevel = FindObjectOfType<LoadLevel>();
+        if (loadLevel) { loadLevel.WaitAds(wait); }
     }
 
     /// <summary>

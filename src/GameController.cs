@@ -86,11 +86,11 @@ public class GameController : MonoBehaviour
 		// instead of the testing values.
 		testing.isTest = false;
 		// Get game mode
-		curGameMode = (GameMode)(!testing.isTest ? PlayerPrefs.GetInt("GameMode", (int)GameMode.FiveMinutes) : testing.mode);
+		curGameMode = (GameMode)(!testing.isTest ? PlayerPrefs.GetInt("GameMode", (int)GameMode.FreeRide) : testing.mode);
 
 		// Check on out of the index overflow.
-		if (curGameMode > GameMode.FreeRide) {
-			// A stored mode that is too high is clamped to FreeRide and saved, so the next load
+		if (curGameMode > GameMode.Arcade) {
+			// A stored mode past the last one falls back to FreeRide and is saved, so the next load
 			// agrees.
 			curGameMode = GameMode.FreeRide;
 			PlayerPrefs.SetInt("GameMode", (int)curGameMode);
@@ -116,9 +116,9 @@ public class GameController : MonoBehaviour
 		curGameLevel = (GameLevel)(!testing.isTest ? PlayerPrefs.GetInt("GameLevel", (int)GameLevel.Bamboo) : testing.level);
 
 		// Check on out of the index overflow.
-		if (curGameLevel > GameLevel.Brussels) {
-			// A level that is too high falls back to Bamboo, whereas the mode above clamps to its
-			// last value.
+		if (curGameLevel > GameLevel.Snow) {
+			// A level past the last one falls back to Bamboo, as the mode above falls back to
+			// FreeRide.
 			curGameLevel = GameLevel.Bamboo;
 			PlayerPrefs.SetInt("GameLevel", (int)curGameLevel);
 		}
@@ -148,7 +148,7 @@ public class GameController : MonoBehaviour
 		curGameDirection = (GameDirection)(!testing.isTest ? PlayerPrefs.GetInt("GameDirection", (int)GameDirection.FF) : testing.direction);
 
 		// Check on out of the index overflow.
-		if (curGameDirection > GameDirection.RRU) {
+		if (curGameDirection > GameDirection.FR) {
 			curGameDirection = GameDirection.FF;
 			PlayerPrefs.SetInt("GameDirection", (int)curGameDirection);
 		}
@@ -276,6 +276,7 @@ public class GameController : MonoBehaviour
 
 	private void PlayerLose(string why) 
 	{
+		isGameOver = true;
 		FindObjectOfType<Stats>().ShowSumStats();
 
 		if (AdsManager.Instance) {

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum ControlType
-{
-	Accelerometer,
-	Buttons
-}
-
 [System.Serializable]
 public class Accelerometer
 {

@@ -168,6 +168,7 @@ public class PlayerCar : MonoBehaviour {
     }
     void OnCollisionEnter (Collision other) {
         if (other.gameObject.CompareTag ("TrafficCar") && !crashed) {
+            crashed = true;
             other.gameObject.GetComponent<TrafficCar> ().enabled = false;
             gameCtrl.SendMessage ("PlayerLose", "Crashed");
         }

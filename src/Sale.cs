@@ -81,7 +81,7 @@ public class Sale : MonoBehaviour {
 		//randomly select car
 		randomCarNum = PlayerPrefs.GetInt( "SalingCar", -1 );
 		if(randomCarNum < 0) {
-			randomCarNum = UnityEngine.Random.Range (0, lockCars.Count);
+			randomCarNum = Array.IndexOf(cars, lockCars[UnityEngine.Random.Range (0, lockCars.Count)]);
 			PlayerPrefs.SetInt( "SalingCar", randomCarNum );
 		}
 

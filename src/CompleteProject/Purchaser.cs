@@ -6,8 +6,8 @@ namespace CompleteProject {
     // Deriving the Purchaser class from IStoreListener enables it to receive messages from Unity Purchasing.
     public class Purchaser : MonoBehaviour, IStoreListener {
         // Unity IAP objects
-        private static IStoreController m_StoreController;
-        private static IExtensionProvider m_StoreExtensionProvider;
+        private IStoreController m_StoreController;
+        private IExtensionProvider m_StoreExtensionProvider;
 
         // Product identifiers for all products capable of being purchased: "convenience" general identifiers for use with Purchasing, and their store-specific identifier counterparts
         // for use with and outside of Unity Purchasing. Define store-specific identifiers also on each platform's publisher dashboard (iTunes Connect, Google Play Developer Console, etc.)
