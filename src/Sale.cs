@@ -68,7 +68,7 @@ public class Sale : MonoBehaviour {
 		List<GameObject> lockCars = new List<GameObject>();
 		var cars = FindObjectOfType<GarageController>().cars;
 		for(int i=0; i<cars.Length; i++){
-			if(PlayerPrefs.GetInt ("Car" + i + "Open", 0) == 0){
+			if(cars[i].GetComponent<CarLocked>().carLocked && PlayerPrefs.GetInt ("Car" + i + "Open", 0) == 0){
 				lockCars.Add(cars[i]);
 			}
 		}

@@ -75,9 +75,9 @@ public class GameTests : HostTest
 		Assert.Equal(new[] { 0f, 100, 200 }, new[] { "Bamboo1(Clone)", "Bamboo2(Clone)", "Bamboo3(Clone)" }.Select(Z));
 		Assert.False(Shown("Bamboo4(Clone)"));
 		float prop = Z("Prop");
-		bool lampsOff = false;
+		bool off = false, lit = false;
 		Run("press Gas");
-		Assert.True(Until(() => (lampsOff |= !Shown("LampLight1")) && Player.transform.position.z > 180, 20));
+		Assert.True(Until(() => (off |= !Shown("LampLight1")) && (lit |= off && Shown("LampLight1")) && Player.transform.position.z > 180, 20));
 		Assert.Equal(300f, Z("Bamboo4(Clone)"));
 		Assert.Equal(400f, Z("Bamboo1(Clone)"));
 		Assert.True(Z("Prop") > prop);
@@ -244,7 +244,7 @@ public class GameTests : HostTest
 		Host.Wait(3);
 		Assert.Equal(0.9f, fuel.localScale.x, 1);
 		float first = barrel.position.z;
-		Assert.InRange(first - Player.transform.position.z, 299, 400);
+		Assert.InRange(first, 300, 401);
 
 		Run("press Gas");
 		Assert.True(Until(() => barrel.position.z > first, 20));

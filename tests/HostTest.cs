@@ -12,7 +12,7 @@ using Xunit;
 
 public abstract class HostTest : IDisposable
 {
-	readonly string prefs = Path.GetTempFileName();
+	protected readonly string prefs = Path.GetTempFileName();
 	readonly StringWriter output = new StringWriter();
 
 	protected HostTest()
