@@ -188,6 +188,12 @@ public class GameTests : HostTest
 		Assert.True(Shown("NewHighScore"));
 		Assert.Contains("Chartboost: interstitial at Default", Output);
 		Assert.True(Time.timeScale < 1e-6f);
+
+		int money = PlayerPrefs.GetInt("money");
+		var other = Find<TrafficCars>().GetCar() ?? Engine.Live().First(g => g.CompareTag("TrafficCar") && g.GetComponent<TrafficCar>().enabled);
+		other.transform.position = Player.transform.position;
+		Host.Frame();
+		Assert.Equal(money, PlayerPrefs.GetInt("money"));
 	}
 
 	[Theory]
