@@ -89,7 +89,7 @@ public class PlayerCar : MonoBehaviour {
         speed = Mathf.Clamp (speed, veryLowSpeed, maxSpeed);
 
         pos = Vector3.MoveTowards (pos, pos + Vector3.forward, direction * speed * dt);
-        pos.x -= steer * carSpeedHor * dt;
+        pos.x += direction * steer * carSpeedHor * dt;
         pos.x = Mathf.Clamp (pos.x, -maxPos, maxPos);
 
         //CHASSIS LEAN UP/DOWN

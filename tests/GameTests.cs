@@ -52,9 +52,9 @@ public class GameTests : HostTest
 		Assert.Equal(Obj("DriverPos").transform.position, Obj("Camera").transform.position);
 		Run("release Gas", "press Brake", "wait 1");
 		Assert.Equal(5f, Car.speed);
-		Run("release Brake", "press Left", "wait 2.5");
+		Run("release Brake", "press Right", "wait 2.5");
 		Assert.Equal(3f, Player.transform.position.x);
-		Run("release Left", "press Right", "wait 0.5");
+		Run("release Right", "press Left", "wait 0.5");
 		Assert.Equal(3 - 0.5f * 3 * 0.5f, Player.transform.position.x, 1);
 	}
 
@@ -63,9 +63,9 @@ public class GameTests : HostTest
 	{
 		ToGame();
 		Run("tilt 0.5", "wait 3");
-		Assert.Equal(-3f, Player.transform.position.x);
+		Assert.Equal(3f, Player.transform.position.x);
 		Run("tilt 0.03", "wait 1");
-		Assert.Equal(-3f, Player.transform.position.x);
+		Assert.Equal(3f, Player.transform.position.x);
 	}
 
 	[Fact]
@@ -147,7 +147,7 @@ public class GameTests : HostTest
 	{
 		PlayerPrefs.SetInt("GameDirection", (int)GameDirection.FR);
 		ToGame();
-		Run("tilt -1", "press Gas");
+		Run("tilt 1", "press Gas");
 		Assert.True(Until(() => Shown("HighSpeed") && Shown("OpposingLane"), 10));
 		Assert.InRange(float.Parse(Text("Speed")), Car.speed * 3.8f - 1, Car.speed * 3.8f);
 		Assert.Equal(Player.transform.position.z * 0.001f, float.Parse(Text("Distance")), 2);
@@ -179,7 +179,7 @@ public class GameTests : HostTest
 		PlayerPrefs.SetInt("GameDirection", (int)GameDirection.FR);
 		ToGame();
 		Host.Wait(3);
-		Run("tilt -1", "press Gas");
+		Run("tilt 1", "press Gas");
 		Assert.True(Until(() => Shown("LoseGui"), 60));
 		Assert.Equal("Crashed", Text("LoseMessage"));
 		float score = float.Parse(Text("ScoreSum"));
