@@ -330,6 +330,7 @@ public static class Scenes
 
 		gui.pauseBtn = Btn("Pause", hud, game.OnBtnPause).gameObject;
 		gui.pauseGui = Panel("PauseGui", hud, false);
+		gui.pauseGui.Add<AdsRunAtStart>(a => a.loc = Location.Pause);
 		Btn("Continue", gui.pauseGui.transform, game.OnBtnContinue);
 		Btn("Restart", gui.pauseGui.transform, game.OnBtnRestart);
 		Btn("Menu", gui.pauseGui.transform, game.OnBtnMenu);

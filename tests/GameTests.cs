@@ -214,8 +214,11 @@ public class GameTests : HostTest
 	public void PauseHidesControlsAndItsButtonsResumeRestartOrLeave()
 	{
 		ToGame();
+		Host.Wait(5);
 		Run("key Escape");
 		Assert.True(Shown("PauseGui") && !Shown("AccelerometerControls") && !Shown("Pause"));
+		Host.Frame();
+		Assert.Contains("Chartboost: interstitial at Default", Output);
 		Assert.True(Time.timeScale < 1e-6f && AudioListener.pause);
 		Run("tap Continue");
 		Assert.True(!Shown("PauseGui") && Shown("AccelerometerControls") && Time.timeScale == 1);
