@@ -318,6 +318,7 @@ public static class Scenes
 		stats.speedTxt = Label("Speed", hud);
 		stats.distanceTxt = Label("Distance", hud);
 		stats.scoreTxt = Label("Score", hud);
+		gui.moneyTxt = Label("Money", hud);
 		stats.highSpeedGui = Panel("HighSpeed", hud, false);
 		stats.highSpeedTxt = Label("HighSpeedTime", stats.highSpeedGui.transform);
 		stats.opposingLaneGui = Panel("OpposingLane", hud, false);

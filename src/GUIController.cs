@@ -15,7 +15,9 @@ public class GUIController : MonoBehaviour
 	public ControlType typeControl;
 	private GameObject curControlGui;
 
-	private Text moneyTxt;
+	public Text moneyTxt;
+	Color moneyColor;
+	int flashes;
 
 	void Start()
 	{
@@ -60,14 +62,18 @@ public class GUIController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Restores the color captured at entry. WaitForSeconds counts scaled time, so the restore
-	/// stalls while the game is paused.
+	/// Restores the color from before the first of overlapping flashes when the last one ends.
+	/// WaitForSeconds counts scaled time, so the restore stalls while the game is paused.
 	/// </summary>
 	IEnumerator ChangeColor(Color clr)
 	{
-		Color tmpColor = moneyTxt.color;
+		if (flashes++ == 0) {
+			moneyColor = moneyTxt.color;
+		}
 		moneyTxt.color = clr;
 		yield return new WaitForSeconds(1f);
-		moneyTxt.color = tmpColor;
+		if (--flashes == 0) {
+			moneyTxt.color = moneyColor;
+		}
 	}
 }

@@ -27,6 +27,8 @@ public class GarageGuiController : MonoBehaviour
 	public Toggle toggleShadows;
 
 	public Text moneyTxt;
+	Color moneyColor;
+	int flashes;
 
 	/// <summary>
 	/// Locked shows the price, the buy button and the lock icon. Unlocked shows the select button,
@@ -64,15 +66,19 @@ public class GarageGuiController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Restores the entry color after one second. A second call inside that second captures the
-	/// temporary color as the one to restore.
+	/// Restores the color from before the first of overlapping flashes one second after the last
+	/// one starts.
 	/// </summary>
 	IEnumerator ChangeColor(Color clr)
 	{
-		Color tmpColor = moneyTxt.color;
+		if (flashes++ == 0) {
+			moneyColor = moneyTxt.color;
+		}
 		moneyTxt.color = clr;
 		yield return new WaitForSeconds(1f);
-		moneyTxt.color = tmpColor;
+		if (--flashes == 0) {
+			moneyTxt.color = moneyColor;
+		}
 	}
 
 	/// <summary>

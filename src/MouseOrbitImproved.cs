@@ -95,6 +95,7 @@ using UnityEngine;
                         {
                             distance = distance - Vector2.Distance(touchZero.deltaPosition, touchOne.deltaPosition) * pinchSpeed/10;
                         }
+                        distance = Mathf.Clamp(distance, minDistance, maxDistance);
 
                         lastDist = curDist;
 

@@ -56,7 +56,7 @@ public class PlayerCar : MonoBehaviour {
         vehicleCam.targetFixedPosition = driverPos;
 
         startZPosition = m_transform.position.z;
-        initChassisRotation = chassis.rotation;
+        initChassisRotation = chassis.localRotation;
         initSteeringWheelRotation = steeringWheel.localRotation;
     }
     void Update () {
@@ -88,7 +88,7 @@ public class PlayerCar : MonoBehaviour {
 
         speed = Mathf.Clamp (speed, veryLowSpeed, maxSpeed);
 
-        pos = Vector3.MoveTowards (pos, pos + Vector3.forward, direction * speed * dt);
+        pos += Vector3.forward * (direction * speed * dt);
         pos.x += direction * steer * carSpeedHor * dt;
         pos.x = Mathf.Clamp (pos.x, -maxPos, maxPos);
 
@@ -138,7 +138,7 @@ public class PlayerCar : MonoBehaviour {
 
     void Wheels () {
         //FRONT WHEEL
-        wheelsTransform.localRotation = Quaternion.Euler (wheelsTransform.localRotation.x, turnLean, wheelsTransform.localRotation.z);
+        wheelsTransform.localRotation = Quaternion.Euler (wheelsTransform.localRotation.eulerAngles.x, turnLean, wheelsTransform.localRotation.eulerAngles.z);
         turnLeanFrontWheel = Mathf.Clamp (Mathf.Lerp (turnLeanFrontWheel, turnLeanRate * steeringWheelLean, Time.deltaTime * 10), -5, 5);
         Quaternion targetRotation = Quaternion.Euler (-turnLeanFrontWheel * 10, 0, 0);
         steeringWheel.localRotation = targetRotation * targetRotation * initSteeringWheelRotation;
@@ -158,7 +158,7 @@ public class PlayerCar : MonoBehaviour {
 
         //DISPLAY SPEED
         float speedKm = speed * 3.6f;
-        stats.speedTxt.text = (speed * 3.8f).ToString ("0.");
+        stats.speedTxt.text = speedKm.ToString ("0.");
 
         stats.CalcHighSpeed (speedKm, tier);
 

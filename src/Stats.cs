@@ -117,9 +117,11 @@ public class Stats : MonoBehaviour {
 
 		if(overallScore > 15000){
 			PlayerPrefs.SetInt(GameLevel.Snow + "_Open", 1);
-		} else if(overallScore > 7000){
+		}
+		if(overallScore > 7000){
 			PlayerPrefs.SetInt(GameLevel.Forest + "_Open", 1);
-		} else if (overallScore > 2100){
+		}
+		if (overallScore > 2100){
 			PlayerPrefs.SetInt(GameLevel.Desert + "_Open", 1);
 		}
 

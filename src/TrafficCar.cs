@@ -54,8 +54,8 @@ public class TrafficCar : MonoBehaviour
     {
         Vector3 pos = myTransform.position;
         // carDirection is 0 until SetRoadLine runs, so the car stands still until then. A value of
-        // -1 makes MoveTowards step away from the target, toward -z.
-        pos = Vector3.MoveTowards(pos, pos + Vector3.forward, carDirection * speed * Time.deltaTime);
+        // -1 moves it toward -z.
+        pos += Vector3.forward * (carDirection * speed * Time.deltaTime);
         myTransform.position = pos;
 
         // Resetting this every frame keeps collisions from tipping or spinning the car.

@@ -17,7 +17,6 @@ public class Translate : MonoBehaviour {
 	void Update () 
 	{
 		// Moves along world z at speed units per second; a negative speed moves toward -z.
-		myTrans.position  = Vector3.MoveTowards(myTrans.position, myTrans.position +
-	                     Vector3.forward, speed * Time.deltaTime);
+		myTrans.position += Vector3.forward * (speed * Time.deltaTime);
 	}
 }

@@ -149,7 +149,7 @@ public class GameTests : HostTest
 		ToGame();
 		Run("tilt 1", "press Gas");
 		Assert.True(Until(() => Shown("HighSpeed") && Shown("OpposingLane"), 10));
-		Assert.InRange(float.Parse(Text("Speed")), Car.speed * 3.8f - 1, Car.speed * 3.8f);
+		Assert.InRange(float.Parse(Text("Speed")), Car.speed * 3.6f - 1, Car.speed * 3.6f);
 		Assert.Equal(Player.transform.position.z * 0.001f, float.Parse(Text("Distance")), 2);
 		Assert.True(float.Parse(Text("Score")) > 0);
 		Assert.EndsWith("  s", Text("OpposingLaneTime"));
@@ -184,6 +184,7 @@ public class GameTests : HostTest
 		Assert.Equal("Crashed", Text("LoseMessage"));
 		float score = float.Parse(Text("ScoreSum"));
 		Assert.Equal(Mathf.FloorToInt(PlayerPrefs.GetFloat("Bamboo_Score") * 0.75f), PlayerPrefs.GetInt("money"));
+		Assert.Equal("$ " + PlayerPrefs.GetInt("money"), Text("Money"));
 		Assert.Equal(score, PlayerPrefs.GetFloat("Bamboo_Score"), 0);
 		Assert.True(Shown("NewHighScore"));
 		Assert.Contains("Chartboost: interstitial at Default", Output);
@@ -197,17 +198,17 @@ public class GameTests : HostTest
 	}
 
 	[Theory]
-	[InlineData(2200, "Desert")]
-	[InlineData(7100, "Forest")]
-	[InlineData(15100, "Snow")]
-	public void OverallScoreOpensLevels(float overall, string level)
+	[InlineData(2200, "Desert", 1)]
+	[InlineData(7100, "Forest", 2)]
+	[InlineData(15100, "Snow", 3)]
+	public void OverallScoreOpensLevels(float overall, string level, int opened)
 	{
 		ToGame();
 		PlayerPrefs.SetFloat("OverallScore", overall);
 		Engine.LoadScene("Game");
 		Find<Stats>().ShowSumStats();
 		Assert.Equal(1, PlayerPrefs.GetInt(level + "_Open"));
-		Assert.Equal(1, new[] { "Desert", "Forest", "Snow" }.Count(l => PlayerPrefs.HasKey(l + "_Open")));
+		Assert.Equal(opened, new[] { "Desert", "Forest", "Snow" }.Count(l => PlayerPrefs.HasKey(l + "_Open")));
 	}
 
 	[Fact]

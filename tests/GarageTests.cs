@@ -51,9 +51,9 @@ public class GarageTests : HostTest
 		Run("wait 1");
 		Assert.Equal(0.35f + 3.5f, cam.eulerAngles.y - start, 2);
 		Run("pinch 40");
-		Assert.Equal(1.5f + 40 * 0.1f / 10, Vector3.Distance(cam.position, orbit.target.position), 3);
+		Assert.Equal(1.5f, Vector3.Distance(cam.position, orbit.target.position), 3);
 		Run("pinch -20");
-		Assert.Equal(1.5f + 20 * 0.1f / 10, Vector3.Distance(cam.position, orbit.target.position), 3);
+		Assert.Equal(1.5f - 20 * 0.1f / 10, Vector3.Distance(cam.position, orbit.target.position), 3);
 	}
 
 	[Fact]

@@ -21,10 +21,10 @@ public class MenuTests : HostTest
 	public void LogoFadesInThenOutThenOpensMainMenu()
 	{
 		Host.Wait(1.5f);
-		Assert.Equal(1f, Get<Image>("Logo").color.a);
+		Assert.InRange(Get<Image>("Logo").color.a, 0.5f, 0.9f);
 		Host.Wait(3.4f);
 		Assert.Equal("Logo", Scene);
-		Assert.True(Until(() => Scene == "MainMenu", 1));
+		Assert.True(Until(() => Scene == "MainMenu", 3));
 	}
 
 	[Fact]
