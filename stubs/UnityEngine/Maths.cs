@@ -33,17 +33,6 @@ namespace UnityEngine
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
-		/// <summary>Stops at the target; a negative step moves away from it.</summary>
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			var to = target - current;
-			float distance = to.magnitude;
-			if (distance <= maxDistanceDelta || distance == 0) {
-				return target;
-			}
-			return current + to / distance * maxDistanceDelta;
-		}
-
 		public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
 	}
 
