@@ -30,10 +30,10 @@ public class ArcadeMode : MonoBehaviour
 		arcadeGui.enabled = true;
 		indicatorTransform = arcadeGui.indicator.transform;
 		curTime = time;
-		bool m_reversed = GameObject.FindGameObjectWithTag ("MAIN").GetComponent<GameController> ().trackReversed;
+		bool reversed = GameObject.FindGameObjectWithTag ("MAIN").GetComponent<GameController> ().trackReversed;
 		// Reversed tracks run toward negative z, so every forward offset is multiplied by
 		// direction.
-		direction = m_reversed ? -1 : 1;
+		direction = reversed ? -1 : 1;
 		SetupBarrel ();
 	}
 

@@ -33,9 +33,8 @@ public class CityBuilder : MonoBehaviour
 
 	void Start()
 	{
-		var scripGameController = GameObject.FindGameObjectWithTag("MAIN").GetComponent<GameController>();
-		var isReverse = scripGameController.trackReversed;
-		direction = isReverse?-1:1;
+		var gameController = GameObject.FindGameObjectWithTag("MAIN").GetComponent<GameController>();
+		direction = gameController.trackReversed?-1:1;
 		
 		// Three blocks are laid at start. After that, GameController calls Build each time the
 		// distance passes its next threshold.

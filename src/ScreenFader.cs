@@ -8,8 +8,8 @@ public class ScreenFader : MonoBehaviour {
 
 	public float showLogoDelay = 5f;
 
-	Color32 colorWhite = new Color32(0xff, 0xff, 0xff, 0);
-	Color32 colorBlack = new Color32(0xff, 0xff, 0xff, 0xff);
+	Color32 colorTransparent = new Color32(0xff, 0xff, 0xff, 0);
+	Color32 colorOpaque = new Color32(0xff, 0xff, 0xff, 0xff);
 
 	bool up = true;
 
@@ -17,7 +17,7 @@ public class ScreenFader : MonoBehaviour {
 
 	void Awake(){
 		image = GetComponent<Image>();
-		image.color = colorWhite;
+		image.color = colorTransparent;
 
 		Invoke("ShowLogo", showLogoDelay);
 	}
@@ -28,9 +28,9 @@ public class ScreenFader : MonoBehaviour {
 
 	void Update () {
 		if(up){
-			image.color = Color32.Lerp(image.color, colorBlack, fadeSpeed * Time.deltaTime);
+			image.color = Color32.Lerp(image.color, colorOpaque, fadeSpeed * Time.deltaTime);
 		} else {
-			image.color = Color32.Lerp(image.color, colorWhite, fadeSpeed * Time.deltaTime);
+			image.color = Color32.Lerp(image.color, colorTransparent, fadeSpeed * Time.deltaTime);
 			if(image.color.a <= 0.01f && nextLevelName != null && !nextLevelName.Equals(string.Empty)){
 				Application.LoadLevel(nextLevelName);
 			}
