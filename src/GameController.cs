@@ -155,7 +155,7 @@ public class GameController : MonoBehaviour
 
 		// TrafficSpawner and Stats must already exist in the scene, because the direction is
 		// pushed to both.
-		trafficSpawner = FindObjectOfType(typeof(TrafficSpawner)) as TrafficSpawner;
+		trafficSpawner = FindObjectOfType<TrafficSpawner>();
 		trafficSpawner.GameDirection = curGameDirection;
 		
 		FindObjectOfType<Stats>().GameDirection = curGameDirection;
@@ -292,7 +292,7 @@ public class GameController : MonoBehaviour
 	{
 		shadowsInt = PlayerPrefs.GetInt("Shadows", 1);
 		// Any stored value other than 1 means shadows are off. A missing key defaults to on.
-		shadows = shadowsInt == 1 ? true : false;
+		shadows = shadowsInt == 1;
 		mainLight.GetComponent<Light>().shadows = shadows?LightShadows.Soft:LightShadows.None;
 	}
 }

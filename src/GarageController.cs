@@ -29,7 +29,7 @@ public class GarageController : MonoBehaviour
 	{	
 		guiCtrl = GetComponent<GarageGuiController>();
 		money = GetComponent<PlayerMoney>();
-		sale = FindObjectOfType(typeof(Sale)) as Sale;
+		sale = FindObjectOfType<Sale>();
 
 		LoadShadowsSettings();
 	}
@@ -97,10 +97,9 @@ public class GarageController : MonoBehaviour
 	public void OnBtnBuy()
 	{		
 		int playerMoney = money.GetMoney();
-		int price = 0;
 
 
-		price = cars[curCarIndex].GetComponent<CarLocked>().carPrice;
+		int price = cars[curCarIndex].GetComponent<CarLocked>().carPrice;
 		// Sale example: a carPrice of 1500 gives ceil(750) - 100 = 650. CheckCarLock and
 		// PlayerBuyCar compute the same price and must stay in step.
 		if (sale != null && sale.randomCarNum == curCarIndex) {
@@ -192,9 +191,7 @@ public class GarageController : MonoBehaviour
 
 	public void PlayerBuyCar()
 	{
-		int price = 0;
-
-		price = cars[curCarIndex].GetComponent<CarLocked>().carPrice;
+		int price = cars[curCarIndex].GetComponent<CarLocked>().carPrice;
 		if (sale != null && sale.randomCarNum == curCarIndex) {
 			// Current car sale value in 50% from full price.
 			// And now sale price more in 100 units. (-100)
@@ -294,7 +291,7 @@ public class GarageController : MonoBehaviour
 	void LoadShadowsSettings()
 	{
 		shadowsInt = PlayerPrefs.GetInt("Shadows", 1);
-		shadows = shadowsInt == 1 ? true : false;
+		shadows = shadowsInt == 1;
 		
 		// Uses the same key and default as GameController.InitShadows.
 		guiCtrl.toggleShadows.isOn = shadows;

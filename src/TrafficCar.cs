@@ -85,7 +85,7 @@ public class TrafficCar : MonoBehaviour
         {
             //changing color of the car
 
-            Color carColor = color[(Random.Range(0, color.Length))];
+            Color carColor = color[Random.Range(0, color.Length)];
 
             foreach (Transform part in colorableParts)
             {
@@ -141,7 +141,7 @@ public class TrafficCar : MonoBehaviour
 
             else if (roadLine == RoadLine.Left)
             {
-                initRotation = Quaternion.Euler(0, 0, 0);
+                initRotation = Quaternion.identity;
                 carDirection = -1;
             }
 
@@ -158,7 +158,7 @@ public class TrafficCar : MonoBehaviour
 
             else if (roadLine == RoadLine.Right)
             {
-                initRotation = Quaternion.Euler(0, 0, 0);
+                initRotation = Quaternion.identity;
                 carDirection = -1;
             }
 
